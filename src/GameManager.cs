@@ -276,6 +276,8 @@ namespace QuariNia
 			graphics.PreferredBackBufferHeight = VIRTUAL_SCREEN_HEIGHT * newHeightMuliplier;
 			graphics.IsFullScreen = GameSettings.Screenmode == Settings.ScreenMode.FullScreen;
 			graphics.ApplyChanges();
+			// DesktopGL raises no ClientSizeChanged for this resize, so scale and viewport are set here.
+			Window_ClientSizeChanged(this, EventArgs.Empty);
 		}
 
 		void Window_ClientSizeChanged(object sender, EventArgs e)

@@ -53,6 +53,11 @@ namespace QuariNia
             currentFrame = 0;
         }
         
+        public void Draw(SpriteBatch spriteBatch, Vector2 position)
+        {
+            Draw(spriteBatch, position, SpriteEffects.None);
+        }
+
         public void Draw(SpriteBatch spriteBatch, Vector2 position, SpriteEffects flipMode)
         {
             if (this.texture != null)
@@ -85,7 +90,7 @@ namespace QuariNia
         /// <summary>
         /// The speed multiplies elapsed time, so 2 plays twice as fast and 0 pauses the animation.
         /// </summary>
-        public void Update(float deltaTime, float animationSpeed)
+        public void Update(float deltaTime, float animationSpeed = 1f)
         {
             // Check amount of frames.
             if (frames.Count <= 0)

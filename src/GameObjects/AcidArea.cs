@@ -18,7 +18,7 @@ namespace QuariNia.GameObjects
         public override void Update(float deltaTime)
         {
             // Draining the acid through AcidSwitch turns this zone off until the acid returns.
-            if (GameManager.Instance.CurrentMapScreen.Acidstate == MapScreen.AcidState.Full)
+            if (GameManager.Instance.CurrentMapScreen.Acidstate == MapScreen.AcidState.AcidActive)
             {
                 CheckPlayerGetDamaged();
             }

@@ -1,8 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using QuariNia.Backgrounds;
-using QuariNia.GameObjects.DestroyEffects;
 using QuariNia.GameObjects.PlayerWeapons;
 using QuariNia.GuiObjects;
 

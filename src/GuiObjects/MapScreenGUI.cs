@@ -78,7 +78,7 @@ namespace QuariNia.GuiObjects
                 GameManager.Instance.CurrentMapScreen.PlayerHealth);
 
             // player jet power bar
-            if (GameManager.Instance.CurrentMapScreen.GetPlayer().EquippedWeapon == GameObjects.Player.Weapon.Standard)
+            if (GameManager.Instance.CurrentMapScreen.GetPlayer().EquippedWeapon == GameObjects.Player.Weapon.HyperHeadBuster)
             {
                 // The jet bar and a weapon-energy bar share one screen slot, so only one shows
                 // depending on the equipped weapon.

@@ -1,4 +1,3 @@
-using QuariNia.ObjectContainers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -218,7 +218,7 @@ namespace QuariNia.Screens
                     // The origin (13, 15) is roughly the centre of the 26x31 frame, so the sprite
                     // spins around its middle. This also means position marks the centre, not the
                     // corner.
-                    sprite.Draw(spriteBatch, position, flipMode, rotation : rotation, origin : new Vector2(13, 15));
+                    sprite.Draw(spriteBatch, position, flipMode, 1f, rotation : rotation, origin : new Vector2(13, 15));
                 }
             }
 
@@ -351,7 +351,7 @@ namespace QuariNia.Screens
             {
                 if (sprite != null && !invisible)
                 {
-                    sprite.Draw(spriteBatch, position, flipMode, rotation : rotation, origin : origin);
+                    sprite.Draw(spriteBatch, position, flipMode, 1f, rotation : rotation, origin : origin);
                 }
             }
 
@@ -465,11 +465,11 @@ namespace QuariNia.Screens
                     // Drawing at position + origin with origin (8, 8) rotates the 16x16 sprite
                     // around its centre while position stays the top-left corner. The cage is
                     // drawn at position without rotation so the two line up.
-                    sprite.Draw(spriteBatch, position + origin, flipMode, rotation: rotation, origin: origin);
+                    sprite.Draw(spriteBatch, position + origin, flipMode, 1f, rotation: rotation, origin: origin);
                 }
                 if (captured)
                 {
-                    sprCage.Draw(spriteBatch, position, SpriteEffects.None, opacity : 0.75f);
+                    sprCage.Draw(spriteBatch, position, SpriteEffects.None, alpha : 0.75f);
                 }
             }
 

@@ -1,4 +1,3 @@
-using QuariNia.GameObjects.Player;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

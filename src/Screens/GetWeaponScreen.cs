@@ -1,5 +1,5 @@
 using QuariNia.GameObjects;
-using QuariNia.GameObjects.Player;
+using static QuariNia.GameObjects.Player;
 using QuariNia.GuiObjects;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

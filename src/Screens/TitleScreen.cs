@@ -1,7 +1,4 @@
-using QuariNia.MapGeneration;
 using QuariNia.MapData;
-using QuariNia.ObjectContainers;
-using QuariNia.ObstacleData;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

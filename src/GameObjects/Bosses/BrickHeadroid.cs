@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using QuariNia.GameObjects.Enemies;
 using QuariNia.Screens;
-using QuariNia.GameObjects.Players;
 
 namespace QuariNia.GameObjects.Bosses
 {

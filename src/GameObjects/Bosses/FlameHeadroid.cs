@@ -3,7 +3,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using QuariNia.CollisionManagement;
 using QuariNia.Screens;
 
 namespace QuariNia.GameObjects.Bosses

@@ -2,7 +2,6 @@ using QuariNia;
 using QuariNia.GameObjects.Enemies;
 using QuariNia.GameObjects.Items;
 using QuariNia.Screens;
-using QuariNia.UI;
 using Microsoft.Xna.Framework;
 using System;
 

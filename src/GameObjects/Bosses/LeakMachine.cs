@@ -382,7 +382,7 @@ namespace QuariNia.GameObjects.Bosses
                 timeStep += deltaTime;
                 if (timeStep >= 1)
                 {
-                    AudioPlayer.PlayMusicTwoParts("boss_part1", "boss_part2");
+                    AudioPlayer.PlayMusicTwoParts("boss_part1", "boss_part2", 6);
                     state = State.IntroAppear;
                 }
             }

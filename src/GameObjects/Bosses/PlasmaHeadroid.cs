@@ -448,53 +448,53 @@ namespace QuariNia.GameObjects.Bosses
 
     public override bool GetHitByPlayer(int damage, int weaponID, GameObjectBase hittingObject)
     {
-      if (weaponID == (int)PlayerWeapons.MegaBuster)
+      if (weaponID == (int)Player.Weapon.ThunderBolt)
       {
         return base.GetHitByPlayer(1, weaponID, hittingObject);
       }
-      else if (weaponID == (int)PlayerWeapons.CounterShield)
+      else if (weaponID == (int)Player.Weapon.FlameBurner)
       {
         if (hittingObject != null)
           hittingObject.GetReflected();
         return false;
       }
-      else if (weaponID == (int)PlayerWeapons.SonicMissile)
+      else if (weaponID == (int)Player.Weapon.AcidSplash)
       {
         if (hittingObject != null)
           hittingObject.GetReflected();
         return false;
       }
-      else if (weaponID == (int)PlayerWeapons.NAPublicStorm)
+      else if (weaponID == (int)Player.Weapon.GarbageSpinner)
       {
         if (hittingObject != null)
           hittingObject.GetReflected();
         return false;
       }
-      else if (weaponID == (int)PlayerWeapons.NATruthMissile_Proxim)
+      else if (weaponID == (int)Player.Weapon.GarbageSpinnerBody)
       {
         // no damage from weapon
         return false;
       }
-      else if (weaponID == (int)PlayerWeapons.ChargedMegaBuster_Lvl_1)
+      else if (weaponID == (int)Player.Weapon.PlasmaCannon)
       {
         if (hittingObject != null)
           hittingObject.GetReflected();
         return false;
       }
-      else if (weaponID == (int)PlayerWeapons.T4MidSwingShot)
+      else if (weaponID == (int)Player.Weapon.DarkPiercer)
       {
         return base.GetHitByPlayer(1, weaponID, hittingObject);
       }
-      else if (weaponID == (int)PlayerWeapons.T4IceBallShot)
+      else if (weaponID == (int)Player.Weapon.BrickOrbit)
       {
-        // The ice ball deals its own damage plus 2.
+        // The brick orbit deals its own damage plus 2.
         return base.GetHitByPlayer(damage + 2, weaponID, hittingObject);
       }
-      else if (weaponID == (int)PlayerWeapons.T4MeteorShot)
+      else if (weaponID == (int)Player.Weapon.FreezeBullet)
       {
         return base.GetHitByPlayer(1, weaponID, hittingObject);
       }
-      else if (weaponID == (int)PlayerWeapons.HexaFaceShot)
+      else if (weaponID == (int)Player.Weapon.ChargedHyperShot)
       {
         return base.GetHitByPlayer(2, weaponID, hittingObject);
       }

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 
-using QuariNia.GameObjects.Effects;
-using QuariNia.Enums;
 
 
 namespace QuariNia.GameObjects.Enemies
@@ -41,7 +39,7 @@ namespace QuariNia.GameObjects.Enemies
 		public EnemyHoler(Vector2 position):base(position)
 		{
 			health = 1;
-			if (GameManager.Instance.Gamedata.Difficulty >= Difficulty.HD)
+			if (GameManager.Instance.Gamedata.Difficulty >= GameData.DifficultyMode.Hard)
 			{
 				health = 2;
 			}

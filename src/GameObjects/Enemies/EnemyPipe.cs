@@ -3,10 +3,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 
-using QuariNia.GameObjects.Effects;
-using QuariNia.Enums;
 
-using QuariNiaUtils;
 
 
 namespace QuariNia.GameObjects.Enemies

@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 
-using QuariNia.GameObjects.Effects;
-using QuariNia.Enums;
 
 
 namespace QuariNia.GameObjects.Enemies

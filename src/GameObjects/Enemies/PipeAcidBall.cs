@@ -1,4 +1,3 @@
-using QuariNia.Spawners;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 

@@ -1,4 +1,3 @@
-using QuariNia.DatabaseHolders;
 using QuariNia.GameObjects.Enemies;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,5 +1,4 @@
 using Microsoft.Xna.Framework;
-using RandomUtils;
 namespace QuariNia.GameObjects.PreviewObjects
 {
     /// <summary>
@@ -10,8 +9,8 @@ namespace QuariNia.GameObjects.PreviewObjects
         public GarbageToss(Vector2 position): base(position)
         {
             Sprite spr = new Sprite("Sprites\\garbage_headroid", 10, 12);
-            int x = RNG.Next(4);
-            int y = RNG.Next(2);
+            int x = RandomUtils.RNG.Next(4);
+            int y = RandomUtils.RNG.Next(2);
             spr.AddFrame(new Point(120 + x * 10, y * 12), 0.1f);
             this.sprite = spr;
         }
