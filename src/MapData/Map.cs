@@ -69,7 +69,8 @@ namespace QuariNia.MapData
             doc.XmlResolver = null;
             // XmlResolver is cleared so no external entities or DTDs are fetched while loading the
             // map file.
-            doc.Load(mapPath);
+            // TitleContainer resolves the path from the program's folder and turns '\' into '/'.
+            using (var stream = TitleContainer.OpenStream(mapPath)) doc.Load(stream);
             XmlNode mapNode = doc.SelectSingleNode("map");
             // Width and height are in tiles; they size every TileLayer and the fallback screen
             // rectangle, so a missing attribute throws here.

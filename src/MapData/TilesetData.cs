@@ -45,7 +45,7 @@ namespace QuariNia.MapData
             // XmlResolver is cleared so no external entities or DTDs are fetched while loading the
             // tileset.
             doc.XmlResolver = null;
-            doc.Load(tilesetXmlPath);
+            using (var stream = TitleContainer.OpenStream(tilesetXmlPath)) doc.Load(stream);
 
             XmlNode tileSetNode = doc.SelectSingleNode("tileset");
             tileCount = Convert.ToInt32(tileSetNode.Attributes["tilecount"].Value);

@@ -270,7 +270,7 @@ namespace QuariNia.Screens
             MapStart mapStart = new MapStart(GameManager.Instance.CurrentLevelStartTile);
             gameObjectManager.AddGameObject(mapStart);
             // The camera snaps to the start marker, so the level does not open with a pan.
-            SetInstantView(mapStart.Position);
+            SetInstantView(startTile);
             AudioPlayer.PlayMusic(levelMusic, true);
             // A zero-time update runs before ScreenLoaded, so freshly added objects are set up
             // before they receive the screen-loaded notice.

@@ -384,7 +384,7 @@ namespace QuariNia.GameObjects.Bosses
 
                 hitBox = new Rectangle(1, 1, 14, 14);
 
-                AudioPlayer.PlaySound("throw_small");
+                AudioPlayer.PlaySound("throwSmall");
             }
 
             protected override void OnLanding(Rectangle hitSolid)

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace QuariNia.Tests
+{
+    /// <summary>
+    /// Runs the real GameManager in this process (under Xvfb), one fixed 60 Hz frame at a time,
+    /// with the keyboard state MonoGame's SDL event pump would set.
+    /// </summary>
+    public sealed class GameDriver : IDisposable
+    {
+        static readonly MethodInfo DoUpdate = typeof(Game).GetMethod("DoUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
+        static readonly MethodInfo DoDraw = typeof(Game).GetMethod("DoDraw", BindingFlags.Instance | BindingFlags.NonPublic);
+        static readonly FieldInfo KeysField = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
+        static List<Keys> PressedKeys => (List<Keys>)KeysField.GetValue(null);
+        static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+
+        public GameManager Game { get; }
+        public bool Exited { get; private set; }
+        public string Folder { get; }
+        readonly string oldFolder = Directory.GetCurrentDirectory();
+        TimeSpan total;
+        public int Frames { get; private set; }
+
+        /// <summary>Starts the game in its own working folder, where it keeps settings and saves.</summary>
+        public GameDriver(string folder = null)
+        {
+            Folder = folder ?? Directory.CreateTempSubdirectory("quarinia").FullName;
+            Directory.SetCurrentDirectory(Folder);
+            Game = new GameManager();
+            KeysField.SetValue(null, new List<Keys>());
+            Game.Exiting += (s, e) => Exited = true;
+            Game.RunOneFrame();
+        }
+
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+            {
+                total += FrameTime;
+                var time = new GameTime(total, FrameTime);
+                DoUpdate.Invoke(Game, new object[] { time });
+                if (Frames++ % 4 == 0)
+                    DoDraw.Invoke(Game, new object[] { time });
+            }
+        }
+
+        public void Seconds(float seconds) => Step((int)(seconds * 60));
+
+        public void Hold(params Keys[] keys) { foreach (var k in keys) if (!PressedKeys.Contains(k)) PressedKeys.Add(k); }
+        public void Release(params Keys[] keys) { foreach (var k in keys) PressedKeys.Remove(k); }
+        public void ReleaseAll() => PressedKeys.Clear();
+
+        /// <summary>Presses and releases a key as a player taps it.</summary>
+        public void Press(Keys key, int frames = 3)
+        {
+            Hold(key);
+            Step(frames);
+            Release(key);
+            Step(frames);
+        }
+
+        /// <summary>Steps until the condition holds; fails the test after the given seconds.</summary>
+        public void Until(Func<bool> condition, float seconds, string what)
+        {
+            int limit = (int)(seconds * 60);
+            for (int i = 0; i < limit; i++)
+            {
+                if (condition()) return;
+                Step();
+            }
+            Assert.True(condition(), "not reached within " + seconds + " s: " + what);
+        }
+
+        public object Screen => Field(Game, "currentScreen");
+
+        /// <summary>Reads a private field, as the game keeps most of its state in them.</summary>
+        public static object Field(object target, string name)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) return f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        public void Dispose()
+        {
+            PressedKeys.Clear();
+            Game.Dispose();
+            Directory.SetCurrentDirectory(oldFolder);
+        }
+    }
+}
