@@ -4,6 +4,9 @@ using System.IO;
 using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using QuariNia.GameObjects;
+using QuariNia.GameObjects.Bosses;
+using QuariNia.Screens;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -80,6 +83,30 @@ namespace QuariNia.Tests
         }
 
         public object Screen => Field(Game, "currentScreen");
+        public MapScreen Map => Screen as MapScreen;
+        public Player Player => Map?.GetPlayer();
+
+        /// <summary>
+        /// Starts a stage as StageSelect does once a stage is chosen (past its demo gate), at the
+        /// stage's own start tile or another one, and waits until the player has landed.
+        /// </summary>
+        public void StartStage(BossIntroScreen.Boss boss, Point? startTile = null)
+        {
+            Utils.GetStageStartData(boss, out string mapPath, out Point tile, out string music);
+            Game.CurrentStageMaster = boss;
+            Game.SetLevelStartPoint(mapPath, startTile ?? tile);
+            Game.FadeToScreen(new MapScreen(mapPath, music));
+            Until(() => Player != null, 15, "player on " + mapPath);
+        }
+
+        public T Find<T>() where T : GameObjectBase => Game.CurrentGameObjectManager?.FindGameObjectsWithDerived<T>().Find(o => true);
+
+        /// <summary>True once a boss has filled its health bar and started its patterns.</summary>
+        public bool BossFightStarted()
+        {
+            var boss = Find<BossBase>();
+            return boss != null && Field(boss, "bossState").ToString() == "Patterns" && Map.BossHealth >= 20;
+        }
 
         /// <summary>Reads a private field, as the game keeps most of its state in them.</summary>
         public static object Field(object target, string name)
