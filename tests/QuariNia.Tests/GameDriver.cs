@@ -25,22 +25,35 @@ namespace QuariNia.Tests
         static List<Keys> PressedKeys => (List<Keys>)KeysField.GetValue(null);
         static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
 
-        public GameManager Game { get; }
-        public bool Exited { get; private set; }
+        /// <summary>
+        /// One game per test process: OpenAL and SDL are set up once, so every driver shares it and
+        /// starts it over in a fresh working folder, as a new start of the program there would.
+        /// </summary>
+        static GameManager shared;
+        public GameManager Game => shared;
+        public bool Exited => (bool)typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shared);
         public string Folder { get; }
         readonly string oldFolder = Directory.GetCurrentDirectory();
-        TimeSpan total;
+        static TimeSpan total;
         public int Frames { get; private set; }
 
-        /// <summary>Starts the game in its own working folder, where it keeps settings and saves.</summary>
         public GameDriver(string folder = null)
         {
             Folder = folder ?? Directory.CreateTempSubdirectory("quarinia").FullName;
             Directory.SetCurrentDirectory(Folder);
-            Game = new GameManager();
-            KeysField.SetValue(null, new List<Keys>());
-            Game.Exiting += (s, e) => Exited = true;
-            Game.RunOneFrame();
+            if (shared == null)
+            {
+                shared = new GameManager();
+                KeysField.SetValue(null, new List<Keys>());
+                shared.RunOneFrame();
+                return;
+            }
+            PressedKeys.Clear();
+            typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shared, false);
+            typeof(GameManager).GetField("<GameSettings>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shared, new Settings("settings.hhb"));
+            shared.Gamedata = new GameData();
+            shared.ClearCollectedLevelItems();
+            shared.SetScreen(new SplashScreen());
         }
 
         public void Step(int frames = 1)
@@ -64,6 +77,7 @@ namespace QuariNia.Tests
         /// <summary>Presses and releases a key as a player taps it.</summary>
         public void Press(Keys key, int frames = 3)
         {
+            Step();
             Hold(key);
             Step(frames);
             Release(key);
@@ -122,7 +136,6 @@ namespace QuariNia.Tests
         public void Dispose()
         {
             PressedKeys.Clear();
-            Game.Dispose();
             Directory.SetCurrentDirectory(oldFolder);
         }
     }
