@@ -126,5 +126,41 @@ namespace QuariNia.Tests
             Assert.Equal(Player.Weapon.GarbageSpinner, game.Player.EquippedWeapon);
             Assert.Equal("RunningNormally", GameDriver.Field(game.Map, "gameState").ToString());
         }
+    
+        [Fact]
+        public void BeatingTheBossWinsTheGarbageSpinnerAndItsRoomFliesThePlayerOutAfterwards()
+        {
+            using var game = new GameDriver();
+            ToBossFight(game);
+            var boss = game.Find<QuariNia.GameObjects.Bosses.BossBase>();
+            Assert.IsType<QuariNia.GameObjects.Bosses.GarbageHeadroid>(boss);
+            int frame = 0;
+            game.Until(() =>
+            {
+                var at = boss.MovedHitBox.Center.ToVector2();
+                if (frame++ % 6 == 0) game.Map.GameObjectManager.AddGameObject(new PlayerBullet(new Vector2(at.X - 24, at.Y - 4), 1));
+                return game.Map.BossHealth <= 0;
+            }, 60, "boss beaten by buster shots");
+            game.Until(() => game.Screen is GetWeaponScreen, 20, "get weapon screen");
+            Assert.Equal(Player.Weapon.GarbageSpinner, GameDriver.Field(game.Screen, "weapon"));
+            Assert.True(game.Game.Gamedata.BossDown_GarbageHeadroid);
+            game.Until(() => game.Game.CurrentGameObjectManager?.FindGameObjects<QuariNia.GameObjects.PreviewObjects.GarbageToss>().Count > 0, 20, "garbage spinner preview");
+            MenuTests.ToStageSelect(game);
+
+            game.Press(Keys.Up);
+            game.Press(Keys.Enter);
+            game.Until(() => game.Screen is MapScreen || game.Screen is BossIntroScreen, 20, "stage chosen again");
+            Assert.IsType<MapScreen>(game.Screen);
+            game.Until(() => game.Player != null, 10, "player landed");
+            RunRight(game, 1040, 400, 640);
+            game.Hold(Keys.Down);
+            game.Until(() => game.Map.CurrentScreenArea.Y == 352 && game.Player.IsOnGround, 20, "down the ladder");
+            game.Release(Keys.Down);
+            RunRight(game, 1740);
+            game.Hold(Keys.Right);
+            game.Until(() => game.Map.CurrentScreenArea.X == 1792, 10, "through the boss door");
+            game.Release(Keys.Right);
+            MenuTests.ToStageSelect(game);
+        }
     }
 }
