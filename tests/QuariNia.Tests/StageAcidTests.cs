@@ -1,6 +1,4 @@
 using System;
-using System.Reflection;
-using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using QuariNia.GameObjects;
@@ -12,14 +10,6 @@ namespace QuariNia.Tests
     public class StageAcidTests
     {
         const BossIntroScreen.Boss Stage = BossIntroScreen.Boss.AcidHeadroid;
-
-        /// <summary>A GameManager disposed earlier in this process leaves OpenAL shut down; restart it first.</summary>
-        static GameDriver NewGame()
-        {
-            typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
-                .GetMethod("EnsureInitialized", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
-            return new GameDriver();
-        }
 
         /// <summary>Steps until the condition holds, tapping shoot (S) if asked.</summary>
         static void Go(GameDriver game, Func<bool> until, float seconds, string what, bool shoot = false)
@@ -44,7 +34,7 @@ namespace QuariNia.Tests
         [Fact]
         public void UtilsStartReachesTheBossFight()
         {
-            using var game = NewGame();
+            using var game = new GameDriver();
             game.StartStage(Stage);
             game.Hold(Keys.Right);
             Go(game, () => game.Player.X >= 393, 10, "spike pit edge");
@@ -72,7 +62,7 @@ namespace QuariNia.Tests
         [InlineData(142, 77)]
         public void OtherStartTilesStart(int x, int y)
         {
-            using var game = NewGame();
+            using var game = new GameDriver();
             game.StartStage(Stage, new Point(x, y));
             game.Until(() => game.Player.IsOnGround, 5, "player landed");
             Assert.Equal(x * 16, (int)game.Player.X);

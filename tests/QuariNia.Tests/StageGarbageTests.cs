@@ -137,6 +137,9 @@ namespace QuariNia.Tests
             int frame = 0;
             game.Until(() =>
             {
+                // The scripted player only stands there: its health is kept up, so the outcome
+                // rests on the shots.
+                game.Map.PlayerHealth = 20;
                 var at = boss.MovedHitBox.Center.ToVector2();
                 if (frame++ % 6 == 0) game.Map.GameObjectManager.AddGameObject(new PlayerBullet(new Vector2(at.X - 24, at.Y - 4), 1));
                 return game.Map.BossHealth <= 0;
