@@ -1,0 +1,55 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using QuariNia.GameObjects;
+using QuariNia.Screens;
+using Xunit;
+
+namespace QuariNia.Tests
+{
+    public class StageBrickTests
+    {
+        const BossIntroScreen.Boss Stage = BossIntroScreen.Boss.BrickHeadroid;
+
+        /// <summary>Holds a direction and taps shoot (S) as a player does, until the condition holds.</summary>
+        static void Go(GameDriver g, Keys key, Func<Player, bool> done, float seconds, string what)
+        {
+            g.Hold(key);
+            int frame = 0;
+            g.Until(() =>
+            {
+                if (frame++ % 8 == 0) g.Hold(Keys.S); else g.Release(Keys.S);
+                return g.Player != null && done(g.Player);
+            }, seconds, what);
+            g.Release(key, Keys.S);
+        }
+
+        [Fact]
+        public void ClimbsCrossesThePitAndDropsToTheBossFight()
+        {
+            using var g = new GameDriver();
+            g.StartStage(Stage);
+            Go(g, Keys.Right, p => p.X >= 474, 10, "ladder in the first room");
+            Go(g, Keys.Up, p => p.GetState() == Player.State.Controllable && p.IsOnGround && p.Y <= 732, 20, "top of the ladder");
+            Go(g, Keys.Right, p => p.X >= 598, 10, "edge of the pit");
+            var platform = g.Find<PathPlatform>();
+            g.Until(() => platform.X <= 628, 5, "platform at the near edge");
+            Go(g, Keys.Right, p => p.X >= platform.X + 9, 2, "onto the platform");
+            g.Until(() => platform.X >= 684, 5, "platform at the far edge");
+            Go(g, Keys.Right, p => g.BossFightStarted(), 90, "boss fight started");
+            Assert.Equal(new Point(73, 92), g.Game.CurrentLevelStartTile);
+        }
+
+        [Theory]
+        [InlineData(61, 47)]
+        [InlineData(73, 92)]
+        public void OtherStartTilesStartAndLand(int x, int y)
+        {
+            using var g = new GameDriver();
+            g.StartStage(Stage, new Point(x, y));
+            g.Seconds(1);
+            Assert.True(g.Player.IsOnGround);
+            Assert.Equal(y * 16 - 20, g.Player.Y, 1f);
+        }
+    }
+}
