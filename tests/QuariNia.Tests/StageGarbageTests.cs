@@ -99,6 +99,17 @@ namespace QuariNia.Tests
             game.Until(() => game.Player == null || game.Player.Position.X >= 220, 10, "near the thrower");
             game.Release(Keys.Right);
             game.Until(() => game.Screen is GameOverScreen s && GameDriver.Field(s, "state").ToString() == "InMenue", 20, "game over menu");
+            game.Press(Keys.Down);
+            game.Press(Keys.Enter);
+            game.Until(() => game.Screen is SaveLoadScreen s && GameDriver.Field(s, "state").ToString() == "Input", 3, "save from the game over");
+            game.Press(Keys.Enter);
+            game.Until(() => GameDriver.Field(game.Screen, "state").ToString() == "MessageInput", 2, "saved");
+            Assert.True(System.IO.File.Exists("file1.hhb"));
+            game.Press(Keys.Enter);
+            game.Until(() => GameDriver.Field(game.Screen, "state").ToString() == "Input", 2, "message closed");
+            for (int i = 0; i < 3; i++) game.Press(Keys.Down);
+            game.Press(Keys.Enter);
+            game.Until(() => game.Screen is GameOverScreen s && GameDriver.Field(s, "state").ToString() == "InMenue", 3, "back at the game over menu");
             game.Press(Keys.Enter);
             game.Until(() => game.Map != null && game.Player != null, 10, "stage retried");
             Assert.Equal((2, new Vector2(64, 124)), (game.Game.Gamedata.PlayerLives, game.Player.Position));
