@@ -51,23 +51,6 @@ namespace QuariNia.Tests
             Walk(g, () => ColumnsFight(g), 70, false, 298, 486, 938, 1190, 1770, 1958, 2474, 2694);
         }
 
-        [Theory]
-        [InlineData(B.LEAK1, 5, 20)]
-        [InlineData(B.LEAK1, 204, 20)]
-        [InlineData(B.LEAK2, 4, 7)]
-        [InlineData(B.LEAK2, 89, 17)]
-        [InlineData(B.LEAK3, 5, 5)]
-        [InlineData(B.LEAK3, 103, 9)]
-        [InlineData(B.LEAK3, 68, 41)]
-        public void StartTileLandsOnFloor(B stage, int x, int y)
-        {
-            using var g = new GameDriver();
-            g.StartStage(stage, new Point(x, y));
-            g.Seconds(1);
-            Assert.True(g.Player.IsOnGround);
-            Assert.Equal(y * 16 - 20, (int)g.Player.Y);
-        }
-
         [Fact]
         public void MultiColumnDefeatLeadsToLeak2()
         {

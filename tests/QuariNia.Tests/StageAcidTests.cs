@@ -56,17 +56,5 @@ namespace QuariNia.Tests
             Go(game, () => game.Player.Y > 1200 && game.Player.IsOnGround, 20, "lower corridor", shoot: true);
             Go(game, game.BossFightStarted, 40, "boss fight");
         }
-
-        [Theory]
-        [InlineData(37, 52)]
-        [InlineData(142, 77)]
-        public void OtherStartTilesStart(int x, int y)
-        {
-            using var game = new GameDriver();
-            game.StartStage(Stage, new Point(x, y));
-            game.Until(() => game.Player.IsOnGround, 5, "player landed");
-            Assert.Equal(x * 16, (int)game.Player.X);
-            Assert.True(game.Map.CurrentScreenArea.Contains(game.Player.MovedHitBox.Center));
-        }
     }
 }

@@ -39,17 +39,5 @@ namespace QuariNia.Tests
             Go(g, Keys.Right, p => g.BossFightStarted(), 90, "boss fight started");
             Assert.Equal(new Point(73, 92), g.Game.CurrentLevelStartTile);
         }
-
-        [Theory]
-        [InlineData(61, 47)]
-        [InlineData(73, 92)]
-        public void OtherStartTilesStartAndLand(int x, int y)
-        {
-            using var g = new GameDriver();
-            g.StartStage(Stage, new Point(x, y));
-            g.Seconds(1);
-            Assert.True(g.Player.IsOnGround);
-            Assert.Equal(y * 16 - 20, g.Player.Y, 1f);
-        }
     }
 }

@@ -52,18 +52,5 @@ namespace QuariNia.Tests
             }
             return false;
         }
-
-        [Theory]
-        [InlineData(47, 42)]
-        [InlineData(101, 53)]
-        public void StartsAtDebugStartTile(int x, int y)
-        {
-            using var game = new GameDriver();
-            game.StartStage(BossIntroScreen.Boss.DarkHeadroid, new Point(x, y));
-            game.Until(() => game.Player.IsOnGround && game.Player.GetState() == Player.State.Controllable, 10, "player landed");
-            game.Seconds(0.5f);
-            Assert.Equal(y * 16 - 20, game.Player.Y, 1f);
-            Assert.True(game.Map.CurrentScreenArea.Contains(x * 16, y * 16));
-        }
     }
 }

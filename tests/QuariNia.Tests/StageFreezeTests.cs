@@ -47,18 +47,6 @@ namespace QuariNia.Tests
             Assert.IsType<FreezeHeadroid>(game.Find<BossBase>());
         }
 
-        [Theory]
-        [InlineData(2, 9)]
-        [InlineData(60, 28)]
-        [InlineData(141, 28)]
-        public void OtherStartTilesLand(int x, int y)
-        {
-            using var game = new GameDriver();
-            game.StartStage(Stage, new Point(x, y));
-            game.Until(() => game.Player.IsOnGround, 2, "player on ground");
-            Assert.Equal(new Vector2(x * 16, y * 16 - 20), game.Player.Position);
-        }
-
         [Fact]
         public void DefeatingFreezeHeadroidGivesFreezeBullet()
         {

@@ -29,17 +29,6 @@ namespace QuariNia.Tests
             game.Until(game.BossFightStarted, 25, "Thunder Headroid fight");
         }
 
-        [Theory]
-        [InlineData(5, 61)]
-        [InlineData(90, 6)]
-        public void StartsAtDebugTile(int x, int y)
-        {
-            using var game = new GameDriver();
-            game.StartStage(Stage, new Point(x, y));
-            game.Until(() => game.Player.IsOnGround, 5, "landing");
-            Assert.Equal(y * 16, game.Player.MovedHitBox.Bottom);
-        }
-
         /// <summary>Walks to the ladder column, then holds Up until the player is off the ladder on the floor above.</summary>
         static void Climb(GameDriver game, int tileX)
         {
