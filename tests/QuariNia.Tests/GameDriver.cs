@@ -23,6 +23,7 @@ namespace QuariNia.Tests
         static readonly MethodInfo DoDraw = typeof(Game).GetMethod("DoDraw", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly FieldInfo KeysField = typeof(Keyboard).GetField("_keys", BindingFlags.Static | BindingFlags.NonPublic);
         static List<Keys> PressedKeys => (List<Keys>)KeysField.GetValue(null);
+        static readonly FieldInfo ShouldExit = typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic);
         static readonly TimeSpan FrameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
 
         /// <summary>
@@ -31,7 +32,7 @@ namespace QuariNia.Tests
         /// </summary>
         static GameManager shared;
         public GameManager Game => shared;
-        public bool Exited => (bool)typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shared);
+        public bool Exited => (bool)ShouldExit.GetValue(shared);
         public string Folder { get; }
         readonly string oldFolder = Directory.GetCurrentDirectory();
         static TimeSpan total;
@@ -49,7 +50,7 @@ namespace QuariNia.Tests
                 return;
             }
             PressedKeys.Clear();
-            typeof(Game).GetField("_shouldExit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shared, false);
+            ShouldExit.SetValue(shared, false);
             typeof(GameManager).GetField("<GameSettings>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(shared, new Settings("settings.hhb"));
             shared.Gamedata = new GameData();
             shared.ClearCollectedLevelItems();
