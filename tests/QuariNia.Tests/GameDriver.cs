@@ -97,6 +97,20 @@ namespace QuariNia.Tests
             Assert.True(condition(), "not reached within " + seconds + " s: " + what);
         }
 
+        /// <summary>Holds the keys and taps shoot (S) every 8 frames, as a player does, until the condition holds; then lets them go.</summary>
+        public void UntilShooting(Func<bool> condition, float seconds, string what, params Keys[] keys)
+        {
+            Hold(keys);
+            int frame = 0;
+            Until(() =>
+            {
+                if (frame++ % 8 == 0) Hold(Keys.S); else Release(Keys.S);
+                return condition();
+            }, seconds, what);
+            Release(keys);
+            Release(Keys.S);
+        }
+
         public object Screen => Field(Game, "currentScreen");
         public MapScreen Map => Screen as MapScreen;
         public Player Player => Map?.GetPlayer();

@@ -13,16 +13,7 @@ namespace QuariNia.Tests
 
         /// <summary>Holds a direction and taps shoot (S) as a player does, until the condition holds.</summary>
         static void Go(GameDriver g, Keys key, Func<Player, bool> done, float seconds, string what)
-        {
-            g.Hold(key);
-            int frame = 0;
-            g.Until(() =>
-            {
-                if (frame++ % 8 == 0) g.Hold(Keys.S); else g.Release(Keys.S);
-                return g.Player != null && done(g.Player);
-            }, seconds, what);
-            g.Release(key, Keys.S);
-        }
+            => g.UntilShooting(() => g.Player != null && done(g.Player), seconds, what, key);
 
         [Fact]
         public void ClimbsCrossesThePitAndDropsToTheBossFight()

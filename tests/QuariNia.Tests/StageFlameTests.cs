@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using QuariNia.GameObjects;
@@ -14,19 +13,6 @@ namespace QuariNia.Tests
 
         static bool Controllable(GameDriver g) => g.Player != null && g.Player.GetState() == Player.State.Controllable;
 
-        /// <summary>Steps with the given keys held, tapping S (shoot) every 8 frames, until the condition holds.</summary>
-        static void Go(GameDriver g, Func<bool> until, float seconds, string what, params Keys[] keys)
-        {
-            g.Hold(keys);
-            int frame = 0;
-            g.Until(() =>
-            {
-                if (frame++ % 8 == 0) g.Hold(Keys.S); else g.Release(Keys.S);
-                return until();
-            }, seconds, what);
-            g.ReleaseAll();
-        }
-
         [Fact]
         public void RunsFromStartPastMinibossAndLavaToTheBoss()
         {
@@ -35,27 +21,27 @@ namespace QuariNia.Tests
             g.Until(() => Controllable(g), 10, "control at start");
 
             // A0, A1: jump the FireWalker trench (x 256..304).
-            Go(g, () => g.Player.X >= 238, 10, "trench edge", Keys.Right);
+            g.UntilShooting(() => g.Player.X >= 238, 10, "trench edge", Keys.Right);
             g.Hold(Keys.Right, Keys.A);
             g.Seconds(0.5f);
             g.Release(Keys.A);
             // A2, A3: drop through the hole into the miniboss room B3.
-            Go(g, () => InArea(g, 576, 192), 10, "miniboss room", Keys.Right);
+            g.UntilShooting(() => InArea(g, 576, 192), 10, "miniboss room", Keys.Right);
             g.Until(() => g.Player.IsOnGround && g.Find<BlazeDoggo>() != null, 5, "landed by the doggo");
 
             // The doggo faces left; shoot it from behind until it is gone.
             g.Press(Keys.Left, 1);
-            Go(g, () => g.Find<BlazeDoggo>() == null, 30, "doggo defeated");
+            g.UntilShooting(() => g.Find<BlazeDoggo>() == null, 30, "doggo defeated");
             Assert.True(InArea(g, 576, 192));
 
             // Miniboss door, B4, drop into C4, checkpoint C5, down to C8, then the lava shaft C9.
-            Go(g, () => InArea(g, 768, 192) && Controllable(g), 20, "through the miniboss door", Keys.Right);
-            Go(g, () => InArea(g, 1728, 368), 30, "lava shaft", Keys.Right);
+            g.UntilShooting(() => InArea(g, 768, 192) && Controllable(g), 20, "through the miniboss door", Keys.Right);
+            g.UntilShooting(() => InArea(g, 1728, 368), 30, "lava shaft", Keys.Right);
             Assert.Equal(new Point(64, 27), g.Game.CurrentLevelStartTile);
 
             // Climb the ladder ahead of the lava up to A9, then on to the boss door and room.
-            Go(g, () => InArea(g, 1728, 16) && g.Player.IsOnGround, 20, "top of the shaft", Keys.Right, Keys.Up);
-            Go(g, () => InArea(g, 2112, 16), 20, "boss room", Keys.Right);
+            g.UntilShooting(() => InArea(g, 1728, 16) && g.Player.IsOnGround, 20, "top of the shaft", Keys.Right, Keys.Up);
+            g.UntilShooting(() => InArea(g, 2112, 16), 20, "boss room", Keys.Right);
             g.Until(() => g.BossFightStarted(), 15, "boss fight started");
             Assert.True(g.Map.PlayerHealth > 0);
         }
