@@ -1,6 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using QuariNia.GameObjects;
+using QuariNia.GameObjects.Bosses;
 using QuariNia.Screens;
 using Xunit;
 
@@ -41,6 +42,10 @@ namespace QuariNia.Tests
             Jump(game);
             game.UntilShooting(() => game.Player.Y > 1200 && game.Player.IsOnGround, 20, "lower corridor");
             game.Until(game.BossFightStarted, 40, "boss fight");
+            // A full-charge shot (weapon 10) is taken for 2 and reported taken, so it is used up.
+            int health = game.Map.BossHealth;
+            Assert.True(game.Find<BossBase>().GetHitByPlayer(4, 10, null));
+            Assert.Equal(health - 2, game.Map.BossHealth);
         }
     }
 }

@@ -177,7 +177,7 @@ namespace QuariNia.GameObjects.Bosses
                 return base.GetHitByPlayer(1, weaponID, hittingObject);
 
             if (weaponID == 10) // Helper
-                base.GetHitByPlayer(2, weaponID, hittingObject);
+                return base.GetHitByPlayer(2, weaponID, hittingObject);
 
             return base.GetHitByPlayer(damage, weaponID, hittingObject);
         }
