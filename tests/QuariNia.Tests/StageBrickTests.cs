@@ -2,6 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using QuariNia.GameObjects;
+using QuariNia.GameObjects.Bosses;
 using QuariNia.Screens;
 using Xunit;
 
@@ -28,6 +29,10 @@ namespace QuariNia.Tests
             Go(g, Keys.Right, p => p.X >= platform.X + 9, 2, "onto the platform");
             g.Until(() => platform.X >= 684, 5, "platform at the far edge");
             Go(g, Keys.Right, p => g.BossFightStarted(), 90, "boss fight started");
+            // A full-charge shot (weapon 10) is taken for 2 and reported taken, so it is used up.
+            int health = g.Map.BossHealth;
+            Assert.True(g.Find<BossBase>().GetHitByPlayer(4, 10, null));
+            Assert.Equal(health - 2, g.Map.BossHealth);
             Assert.Equal(new Point(73, 92), g.Game.CurrentLevelStartTile);
         }
     }

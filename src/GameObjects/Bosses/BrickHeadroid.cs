@@ -271,7 +271,7 @@ namespace QuariNia.GameObjects.Bosses
                     return false;
                 }
                 else if (weaponID == 10)
-                    base.GetHitByPlayer(2, weaponID, hittingObject);
+                    return base.GetHitByPlayer(2, weaponID, hittingObject);
             }
 
             // Weapon IDs that none of the branches above return for reach this line and apply the
