@@ -531,7 +531,7 @@ namespace QuariNia.GameObjects.Bosses
 
                 // The textbox appears only when both the player is on the ground and the boss has
                 // landed. defeatedOnGround is set in OnLanding.
-                if (player.IsOnGround)
+                if (player == null || player.IsOnGround)
                 {
                     if (this.defeatedOnGround)
                     {
