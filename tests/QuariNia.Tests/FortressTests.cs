@@ -29,11 +29,11 @@ namespace QuariNia.Tests
             g.ReleaseAll();
         }
 
-        /// <summary>Lets the enemy take buster hits (4 damage) whenever it can, until its health is gone.</summary>
-        static void Defeat(GameDriver g, EnemyBase e)
+        /// <summary>Lets the enemy take hits (buster damage 4, or the weapon's own) whenever it can, until its health is gone.</summary>
+        static void Defeat(GameDriver g, EnemyBase e, int weaponID = 0)
         {
             g.ReleaseAll();
-            g.Until(() => { e.GetHitByPlayer(4, 0, null); return (int)GameDriver.Field(e, "health") <= 0; }, 60, "defeat " + e.GetType().Name);
+            g.Until(() => { e.GetHitByPlayer(4, weaponID, null); return (int)GameDriver.Field(e, "health") <= 0; }, 60, "defeat " + e.GetType().Name);
         }
 
         static bool ColumnsFight(GameDriver g)
@@ -84,7 +84,10 @@ namespace QuariNia.Tests
             Walk(g, () => g.Find<LeakBotForm>() != null && g.Player.GetState() == Player.State.Controllable, 60, true);
             Defeat(g, g.Find<LeakBotForm>());
             Walk(g, () => g.Find<LeakMachine>() != null && g.Player.GetState() == Player.State.Controllable, 60, true);
-            Defeat(g, g.Find<LeakMachine>());
+            var machine = g.Find<LeakMachine>();
+            // Beaten by the drill (20 a hit) while its big-ball animation plays, it still goes down.
+            g.Until(() => GameDriver.Field(machine, "state").ToString() == "SpawnBigBall", 30, "big ball");
+            Defeat(g, machine, 6);
             g.Until(() => g.Screen is EndingScreen, 40, "ending");
             g.Hold(Keys.Down);
             foreach (var next in new[] { typeof(EndingScreen2), typeof(CreditsScreen), typeof(TitleScreen) })

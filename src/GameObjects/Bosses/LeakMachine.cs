@@ -682,6 +682,8 @@ namespace QuariNia.GameObjects.Bosses
         private void BigBallDone()
         {
             sprite = sprNormal;
+            if (state == State.GettingDefeated)
+                return;
             moveIndex = 2;
             state = State.Disappear;
         }
@@ -689,6 +691,8 @@ namespace QuariNia.GameObjects.Bosses
         private void ShootFourWayBolts()
         {
             sprite = sprNormal;
+            if (state == State.GettingDefeated)
+                return;
 
             AudioPlayer.PlaySound("hit_lightning");
 
