@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace QuariNia.GameObjects
@@ -29,7 +30,7 @@ namespace QuariNia.GameObjects
                 string[] interArray = intervalStr.Split(',');
                 foreach (var s in interArray)
                 {
-                    float f = Convert.ToSingle(s);
+                    float f = Convert.ToSingle(s, CultureInfo.InvariantCulture);
                     intervals.Add(f);
                 }
             }
