@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using QuariNia.GameObjects;
+using QuariNia.GameObjects.Enemies;
 using QuariNia.GameObjects.MiniBosses;
 using QuariNia.Screens;
 using Xunit;
@@ -44,6 +47,24 @@ namespace QuariNia.Tests
             g.UntilShooting(() => InArea(g, 2112, 16), 20, "boss room", Keys.Right);
             g.Until(() => g.BossFightStarted(), 15, "boss fight started");
             Assert.True(g.Map.PlayerHealth > 0);
+        }
+
+        [Fact]
+        public void FlamePillarIntervalsReadTheSameUnderACommaDecimalCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var g = new GameDriver();
+                g.StartStage(BossIntroScreen.Boss.FlameHeadroid, new Point(64, 27));
+                g.UntilShooting(() => g.Find<EnemyFlamePillar>() != null, 10, "flame pillar past the checkpoint", Keys.Right);
+                Assert.Equal(new[] { 1.5f, 1f }, (List<float>)GameDriver.Field(g.Find<EnemyFlamePillar>(), "intervals"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 
 namespace QuariNia.GameObjects.Enemies
@@ -19,9 +20,9 @@ namespace QuariNia.GameObjects.Enemies
                 string[] splitStr = intervalStr.Split(',');
                 foreach(string str in splitStr)
                 {
-                    // Parsed with the current culture, so the decimal separator depends on system
-                    // settings.
-                    float interval = Convert.ToSingle(str);
+                    // Parsed with the invariant culture, so the decimal separator is always a
+                    // point regardless of system settings.
+                    float interval = Convert.ToSingle(str, CultureInfo.InvariantCulture);
                     intervals.Add(interval);
                 }
             }
