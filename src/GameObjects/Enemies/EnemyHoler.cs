@@ -128,12 +128,15 @@ namespace QuariNia.GameObjects.Enemies
 					if (player != null)
 					{
 						Vector2 newMovement = player.MovedHitBox.Center.ToVector2() - MovedHitBox.Center.ToVector2();
-						// If the two centres coincide the vector is zero and normalising it yields
-						// NaN components.
-						newMovement.Normalize();
-						newMovement *= SPEED;
+						// If the two centres coincide the vector is zero, and normalising it would
+						// yield NaN, so the enemy keeps its current movement.
+						if (newMovement != Vector2.Zero)
+						{
+							newMovement.Normalize();
+							newMovement *= SPEED;
 
-						currentMovement = newMovement;
+							currentMovement = newMovement;
+						}
 					}
 				}
 			}
