@@ -137,11 +137,11 @@ namespace QuariNia.GameObjects.Enemies
                     checkBox.X += 1;
                     if (GameManager.Instance.CurrentMapScreen.SolidCollision(checkBox))
                     {
-                        if (attachedSolidDirection == Direction.Down)
+                        if (attachedSolidDirection == Direction.Up)
                         {
                             attachedSolidDirection = Direction.Right;
-                            currentDirection = Direction.Up;
-                            currentMovement = new Vector2(0, -speed);
+                            currentDirection = Direction.Down;
+                            currentMovement = new Vector2(0, speed);
                             waitForCheck = 0.05f;
                         }
                     }
@@ -149,8 +149,8 @@ namespace QuariNia.GameObjects.Enemies
                     {
                         Rectangle checkSolid = MovedHitBox;
                         checkSolid.Y -= 2;
-                        // With nothing above, this turns upward as well, the same way as the wall
-                        // case.
+                        // With nothing above, the ball has passed an outer edge, so it wraps up
+                        // round the corner.
                         if (!GameManager.Instance.CurrentMapScreen.SolidCollision(checkSolid))
                         {
                             attachedSolidDirection = Direction.Left;
