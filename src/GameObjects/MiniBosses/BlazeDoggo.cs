@@ -291,7 +291,7 @@ namespace QuariNia.GameObjects.MiniBosses
                     // The head burst is placed relative to the boss position around where the head
                     // currently is.
                     StandardExplode(position + RandomUtils.GetVector2(headPosition.X - 2, headPosition.X + 10, headPosition.Y - 4, headPosition.Y + 2), false);
-                    StandardExplode(RandomUtils.GetVector2(position.X, position.Y + 34, position.Y - 2, position.Y + 28), true);
+                    StandardExplode(RandomUtils.GetVector2(position.X, position.X + 34, position.Y - 2, position.Y + 28), true);
                     destroyCount++;
                     // One burst every 0.1 seconds; the object is removed after the sixteenth,
                     // about 1.6 seconds after death.
