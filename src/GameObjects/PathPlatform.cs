@@ -57,6 +57,7 @@ namespace QuariNia.GameObjects
                 // that point lines up with the chosen part of the platform.
                 this.position = path.GetNearestPoint(this.position, out currentPointIndex);
                 this.position -= this.offsetToPoint;
+                this.targetPointPosition = this.position;
                 // A single-point path leaves the platform still at that point.
                 if (path.PathPoints.Count > 1)
                 {
@@ -158,9 +159,8 @@ namespace QuariNia.GameObjects
         private void UpdatePathMovement(float deltaTime)
         {
             float distance = Vector2.Distance(position, this.targetPointPosition);
-            // Within one pixel the platform snaps onto the target point; a speed high enough to
-            // skip past that pixel in one frame would miss it.
-            if (distance <= 1f)
+            // Within one pixel, or once it has moved past it, the platform snaps onto the target point.
+            if (distance <= 1f || Vector2.Dot(this.targetPointPosition - this.position, this.currentMovement) < 0f)
             {
                 Vector2 pointDistance = this.targetPointPosition - this.position;
                 this.position = this.targetPointPosition;

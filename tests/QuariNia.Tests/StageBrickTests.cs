@@ -35,5 +35,28 @@ namespace QuariNia.Tests
             Assert.Equal(health - 2, g.Map.BossHealth);
             Assert.Equal(new Point(73, 92), g.Game.CurrentLevelStartTile);
         }
+
+        [Fact]
+        public void PathPlatformsStayAtTheEndOfAOncePathAndTurnAtSpeed()
+        {
+            using var g = new GameDriver();
+            g.StartStage(Stage);
+            var start = g.Player.Position - new Vector2(0, 96);
+            var path = new Path(start) { Name = "TestPath" };
+            path.PathPoints.AddRange(new[] { start, start + new Vector2(64, 0) });
+            var once = new PathPlatform(start + new Vector2(64, 0), "TestPath", "Sprites\\elevator", new Rectangle(0, 0, 32, 16), 40, Vector2.Zero, PathPlatform.Mode.Once);
+            var fast = new PathPlatform(start, "TestPath", "Sprites\\elevator", new Rectangle(0, 0, 32, 16), 330, Vector2.Zero, PathPlatform.Mode.PingPong);
+            foreach (var o in new GameObjectBase[] { path, once, fast })
+                g.Map.GameObjectManager.AddGameObject(o);
+            g.Step();
+            once.ScreenLoaded();
+            fast.ScreenLoaded();
+            for (int frame = 0; frame < 240; frame++)
+            {
+                g.Step();
+                Assert.InRange(fast.X, start.X, start.X + 64);
+            }
+            Assert.Equal(start + new Vector2(64, 0), once.Position);
+        }
     }
 }
