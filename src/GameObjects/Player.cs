@@ -852,7 +852,7 @@ namespace QuariNia.GameObjects
                     keyShootReleased = false;
                     ShootBullet();
                 }
-                else if (GameManager.Instance.Gamedata.PlayerHasPowerChip)
+                else if (GameManager.Instance.Gamedata.PlayerHasPowerChip && equippedWeapon == Weapon.HyperHeadBuster)
                 {
                     isCharging = true;
                     UpdateChargingShot(deltaTime);
@@ -1322,9 +1322,8 @@ namespace QuariNia.GameObjects
         {
             isCharging = false;
             // ChargeTextureSwap(0) goes through ChangeWeapon(HyperHeadBuster), which restores the
-            // normal textures. Charging only happens with HyperHeadBuster in normal control, but
-            // on a ladder it is not limited by weapon, so releasing there re-equips
-            // HyperHeadBuster.
+            // normal textures. Charging only happens with HyperHeadBuster, both in normal control
+            // and on a ladder, so releasing keeps the equipped weapon.
             ChargeTextureSwap(0);
             // Charge bands match UpdateChargingShot: levels 6 to 14 fire a small shot, 15 to 24 a
             // medium shot with damage 2, 25 and up a piercing shot with damage 3. A release at

@@ -76,6 +76,12 @@ namespace QuariNia.Tests
 
             game.Hold(Keys.Down);
             game.Until(() => GameDriver.Field(game.Player, "state").Equals(Player.State.ControllableLadder), 2, "on the ladder");
+            // Holding shoot on the ladder with the Garbage Spinner charges nothing and keeps the weapon.
+            game.Player.ChangeWeapon(Player.Weapon.GarbageSpinner);
+            game.Release(Keys.Down);
+            game.Hold(Keys.S); game.Seconds(1); game.Release(Keys.S); game.Step(2);
+            Assert.Equal(Player.Weapon.GarbageSpinner, game.Player.EquippedWeapon);
+            game.Hold(Keys.Down);
             game.Until(() => game.Map.CurrentScreenArea.Y == 352 && game.Player.IsOnGround, 20, "down the ladder");
             game.Release(Keys.Down);
             Assert.Equal(new Point(68, 29), game.Game.CurrentLevelStartTile);
