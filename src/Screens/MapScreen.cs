@@ -922,11 +922,11 @@ namespace QuariNia.Screens
             gameObjectManager.ScreenLoaded();
             if (this.actionOnFinishedScreenTransition != null)
             {
-                this.actionOnFinishedScreenTransition.Invoke();
-                // The callback is cleared after it runs, so it fires only once. A transition
-                // started from inside it has already stored its own callback before this line
-                // clears the field.
+                // The callback is cleared before it runs, so it fires only once. A transition
+                // started from inside it stores its own callback, which is kept.
+                Action finishedAction = this.actionOnFinishedScreenTransition;
                 this.actionOnFinishedScreenTransition = null;
+                finishedAction.Invoke();
             }
         }
         public void SetBorder(ScreenTransitionDirection direction, ScreenArea.BorderProperty border)
