@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -256,7 +257,7 @@ namespace QuariNia.MapData
                                     float darkTime = 0f;
                                     if(splitString.Length > 1)
                                     {
-                                        darkTime = Convert.ToSingle(splitString[1]);
+                                        darkTime = Convert.ToSingle(splitString[1], CultureInfo.InvariantCulture);
                                     }
                                     
                                     screenArea.DarknessMode = (Screens.MapScreen.DarknessMode)Enum.Parse(typeof(Screens.MapScreen.DarknessMode), darkMode);
@@ -299,13 +300,13 @@ namespace QuariNia.MapData
                             {
                                 // Conveyor and Friction need a value after the comma, e.g.
                                 // "Conveyor,1.5"; without it the second index throws.
-                                float value = Convert.ToSingle(valueProps[1]);
+                                float value = Convert.ToSingle(valueProps[1], CultureInfo.InvariantCulture);
                                 data.Type = SolidData.SolidType.ConveyorBelt;
                                 data.ConveyorValue = value;
                             }
                             else if (valueProps[0].Equals("Friction"))
                             {
-                                float value = Convert.ToSingle(valueProps[1]);
+                                float value = Convert.ToSingle(valueProps[1], CultureInfo.InvariantCulture);
                                 data.Type = SolidData.SolidType.Friction;
                                 data.FrictionValue = value;
                             }

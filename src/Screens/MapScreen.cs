@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using QuariNia.GameObjects;
 using QuariNia.MapData;
@@ -1269,7 +1270,7 @@ namespace QuariNia.Screens
                 GameData.DifficultyMode difficulty = GameData.DifficultyMode.Easy;
                 if (spawnMode == EnemySpawner.SpawnMode.Interval || spawnMode == EnemySpawner.SpawnMode.PlayerHorizontalDistance)
                 {
-                    spawnDelay = Convert.ToSingle(mo.GetProperty("Interval"));
+                    spawnDelay = Convert.ToSingle(mo.GetProperty("Interval"), CultureInfo.InvariantCulture);
                 }
                 if (spawnMode == EnemySpawner.SpawnMode.PlayerHorizontalDistance)
                 {
@@ -1288,8 +1289,8 @@ namespace QuariNia.Screens
             {
                 // EndTile is given in tiles and turned into pixels, 16 px per tile. Example:
                 // EndTile 5 gives an 80 px path.
-                float elevPath = Convert.ToSingle(mo.GetProperty("EndTile")) * 16;
-                float elevSpeed = Convert.ToSingle(mo.GetProperty("Speed"));
+                float elevPath = Convert.ToSingle(mo.GetProperty("EndTile"), CultureInfo.InvariantCulture) * 16;
+                float elevSpeed = Convert.ToSingle(mo.GetProperty("Speed"), CultureInfo.InvariantCulture);
                 // Widths and heights are passed in whole tiles, using integer division by 16. A 40
                 // px wide area gives 2 tiles, and the leftover 8 px is dropped.
                 Elevator el = new Elevator(mo.Position, mo.Area.Width / 16, elevSpeed, elevPath);
@@ -1298,7 +1299,7 @@ namespace QuariNia.Screens
             }
             else if (mo.ObjectType.Equals("Stomper"))
             {
-                float speed = Convert.ToSingle(mo.GetProperty("Speed"));
+                float speed = Convert.ToSingle(mo.GetProperty("Speed"), CultureInfo.InvariantCulture);
                 Stomper st = new Stomper(mo.Position, mo.Area.Height / 16, speed);
                 st.Name = mo.Name;
                 this.gameObjectManager.AddGameObject(st);
