@@ -30,11 +30,11 @@ namespace QuariNia.GameObjects
 
         #region Constructors
         public MapStart(Point startTile)
-            :base(new Vector2((float) startTile.X, (float) startTile.Y))
+            :base(new Vector2(startTile.X, startTile.Y))
         {
             // Target in pixels is one tile-height spot minus the 20-pixel sprite height, so the
             // sprite's feet land on the start tile's top.
-            this.finalPosition = new Vector2((float)(startTile.X * 16), (float)(startTile.Y * 16 - 20));
+            this.finalPosition = new Vector2(startTile.X * 16, startTile.Y * 16 - 20);
 
             hhbSprite = new Sprite("Sprites\\playerBot", 16, 20);
             hhbSprite.AddFrame(new Point(80, 20), 0.1f);
@@ -50,7 +50,7 @@ namespace QuariNia.GameObjects
         #region Methods
         public override void Draw(SpriteBatch spriteBatch)
         {
-            spriteBatch.DrawString(GameManager.Instance.GameFont, this.showText, new Vector2(GameManager.Instance.CurrentMapScreen.CurrentViewRectangle.Center.X - 16, (float) GameManager.Instance.CurrentMapScreen.CurrentViewRectangle.Center.Y), Color.White);
+            spriteBatch.DrawString(GameManager.Instance.GameFont, this.showText, new Vector2(GameManager.Instance.CurrentMapScreen.CurrentViewRectangle.Center.X - 16, GameManager.Instance.CurrentMapScreen.CurrentViewRectangle.Center.Y), Color.White);
 
             // Relies on the enum order: FlyIn, FallDown and Done all draw the bot.
             if ((int)state >= (int)State.FlyIn)

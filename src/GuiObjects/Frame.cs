@@ -30,36 +30,36 @@ namespace QuariNia.GuiObjects
         public static void Draw(SpriteBatch spriteBatch, Point frameSource, Rectangle drawArea)
         {
             // upper left corner
-            spriteBatch.Draw(guiTexture, new Vector2(drawArea.X, drawArea.Y), new Rectangle((int)frameSource.X, (int)frameSource.Y, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Vector2(drawArea.X, drawArea.Y), new Rectangle(frameSource.X, frameSource.Y, 4, 4), Color.White);
 
             // upper line
-            spriteBatch.Draw(guiTexture, new Rectangle((int)drawArea.X + 4, (int)drawArea.Y, (int)drawArea.Width - 8, 4),
-                new Rectangle((int)frameSource.X + 4, (int)frameSource.Y, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Rectangle(drawArea.X + 4, drawArea.Y, drawArea.Width - 8, 4),
+                new Rectangle(frameSource.X + 4, frameSource.Y, 4, 4), Color.White);
 
             // upper right corner
-            spriteBatch.Draw(guiTexture, new Vector2(drawArea.Right - 4, drawArea.Y), new Rectangle((int)frameSource.X + 8, (int)frameSource.Y, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Vector2(drawArea.Right - 4, drawArea.Y), new Rectangle(frameSource.X + 8, frameSource.Y, 4, 4), Color.White);
 
             // left line
-            spriteBatch.Draw(guiTexture, new Rectangle((int)drawArea.X, (int)drawArea.Y + 4, 4, (int)drawArea.Height - 8),
-                new Rectangle((int)frameSource.X, (int)frameSource.Y + 4, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Rectangle(drawArea.X, drawArea.Y + 4, 4, drawArea.Height - 8),
+                new Rectangle(frameSource.X, frameSource.Y + 4, 4, 4), Color.White);
 
             // center
-            spriteBatch.Draw(guiTexture, new Rectangle((int)drawArea.X + 4, (int)drawArea.Y + 4, (int)drawArea.Width - 8, (int)drawArea.Height - 8),
-                new Rectangle((int)frameSource.X + 4, (int)frameSource.Y + 4, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Rectangle(drawArea.X + 4, drawArea.Y + 4, drawArea.Width - 8, drawArea.Height - 8),
+                new Rectangle(frameSource.X + 4, frameSource.Y + 4, 4, 4), Color.White);
 
             // right line
-            spriteBatch.Draw(guiTexture, new Rectangle((int)drawArea.Right - 4, (int)drawArea.Y + 4, 4, (int)drawArea.Height - 8),
-                new Rectangle((int)frameSource.X + 8, (int)frameSource.Y + 4, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Rectangle(drawArea.Right - 4, drawArea.Y + 4, 4, drawArea.Height - 8),
+                new Rectangle(frameSource.X + 8, frameSource.Y + 4, 4, 4), Color.White);
 
             // bottom left corner
-            spriteBatch.Draw(guiTexture, new Vector2(drawArea.X, drawArea.Bottom - 4), new Rectangle((int)frameSource.X, (int)frameSource.Y + 8, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Vector2(drawArea.X, drawArea.Bottom - 4), new Rectangle(frameSource.X, frameSource.Y + 8, 4, 4), Color.White);
 
             // bottom line
-            spriteBatch.Draw(guiTexture, new Rectangle((int)drawArea.X + 4, (int)drawArea.Bottom - 4, (int)drawArea.Width - 8, 4),
-                new Rectangle((int)frameSource.X + 4, (int)frameSource.Y + 8, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Rectangle(drawArea.X + 4, drawArea.Bottom - 4, drawArea.Width - 8, 4),
+                new Rectangle(frameSource.X + 4, frameSource.Y + 8, 4, 4), Color.White);
 
             // bottom right corner
-            spriteBatch.Draw(guiTexture, new Vector2(drawArea.Right - 4, drawArea.Bottom - 4), new Rectangle((int)frameSource.X + 8, (int)frameSource.Y + 8, 4, 4), Color.White);
+            spriteBatch.Draw(guiTexture, new Vector2(drawArea.Right - 4, drawArea.Bottom - 4), new Rectangle(frameSource.X + 8, frameSource.Y + 8, 4, 4), Color.White);
         }
     }
 }

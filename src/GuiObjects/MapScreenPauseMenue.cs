@@ -138,18 +138,18 @@ namespace QuariNia.GuiObjects
             }
 
             // draw other stats
-            spriteBatch.Draw(itemTexture, new Vector2((float)((float)slotWidth / 2.0f - 24), 144), new Rectangle(0, 64, 16, 16), Color.White);
+            spriteBatch.Draw(itemTexture, new Vector2(slotWidth / 2.0f - 24, 144), new Rectangle(0, 64, 16, 16), Color.White);
             // Lives are prefixed with a single "0", so two-digit counts show three digits.
             spriteBatch.DrawString(GameManager.Instance.GameFont, "0" + GameManager.Instance.Gamedata.PlayerLives, new Vector2(slotWidth / 2 - 6, 150), Color.White);
 
             // The tank icon swaps to its highlighted frame when the cursor is on slot 9.
             if (selectedIndex != 9)
-                spriteBatch.Draw(itemTexture, new Vector2(slotWidth + (float)((float)slotWidth / 2.0f - 20), 146), new Rectangle(0, 112, 16, 16), Color.White);
+                spriteBatch.Draw(itemTexture, new Vector2(slotWidth + slotWidth / 2.0f - 20, 146), new Rectangle(0, 112, 16, 16), Color.White);
             else
-                spriteBatch.Draw(itemTexture, new Vector2(slotWidth + (float)((float)slotWidth / 2.0f - 20), 146), new Rectangle(0, 96, 16, 16), Color.White);
+                spriteBatch.Draw(itemTexture, new Vector2(slotWidth + slotWidth / 2.0f - 20, 146), new Rectangle(0, 96, 16, 16), Color.White);
             spriteBatch.DrawString(GameManager.Instance.GameFont, GameManager.Instance.Gamedata.PlayerETanks.ToString("D2"), new Vector2(slotWidth + slotWidth / 2 - 2, 150), Color.White);
 
-            spriteBatch.Draw(itemTexture, new Vector2((float)(slotWidth * 2 + (float)slotWidth / 2.0f - 24), 142), new Rectangle(0, 80, 16, 16), Color.White);
+            spriteBatch.Draw(itemTexture, new Vector2(slotWidth * 2 + slotWidth / 2.0f - 24, 142), new Rectangle(0, 80, 16, 16), Color.White);
             spriteBatch.DrawString(GameManager.Instance.GameFont, GameManager.Instance.Gamedata.PlayerBolts.ToString("D3"),
                 new Vector2(slotWidth * 2 + slotWidth / 2 - 6, 150), Color.White);
         }

@@ -765,7 +765,7 @@ namespace QuariNia.Screens
         // before the cast, so odd lengths round the left edge right: "GRAPHICS" has 8 characters,
         // so 96 - 32 = 64; "QA" has 2, so 96 - 8 = 88. Text longer than 24 characters gets a
         // negative X and is clipped on the left.
-        Text textObject = new Text( new Vector2( (int)(96 - (text.Length * 8) / 2), y ), text, color );
+        Text textObject = new Text( new Vector2( 96 - (text.Length * 8) / 2, y ), text, color );
         texts.Add( textObject );
       }
 
@@ -779,7 +779,7 @@ namespace QuariNia.Screens
       {
         // Same centring for sprites. Width/2 truncates if Width is an integer, so a 17-pixel
         // sprite lands at 96 - 8 = 88.
-        Grafix grafixObject = new Grafix( new Vector2( (int)(96 - sprite.Width/2), y ), sprite );
+        Grafix grafixObject = new Grafix( new Vector2( 96 - sprite.Width/2, y ), sprite );
         grafix.Add( grafixObject );
       }
 

@@ -117,7 +117,7 @@ namespace QuariNia.GameObjects.Bosses
                 enemyBulletSprite.AddFrame(new Point(210, 70), 0.1f);
                 // The 14×14 bullet is offset by 7 px, half its size, so it is centred on the
                 // boss's hit box.
-                EnemyBullet bullet = new EnemyBullet(new Vector2(bossObject.MovedHitBox.Center.X - 7, (float)(bossObject.MovedHitBox.Center.Y - 7)), enemyBulletSprite, 3);
+                EnemyBullet bullet = new EnemyBullet(new Vector2(bossObject.MovedHitBox.Center.X - 7, bossObject.MovedHitBox.Center.Y - 7), enemyBulletSprite, 3);
                 bullet.Invulnerable = true;
                 bullet.ApplySolidCollision = true;
                 bullet.MovementX = -200f;
@@ -211,7 +211,7 @@ namespace QuariNia.GameObjects.Bosses
                 enemyBulletSprite.AddFrame(new Point(210, 56), 0.1f);
                 enemyBulletSprite.AddFrame(new Point(196, 70), 0.1f);
                 enemyBulletSprite.AddFrame(new Point(210, 70), 0.1f);
-                EnemyBullet bullet = new EnemyBullet(new Vector2(bossObject.MovedHitBox.Center.X - 7, (float)(bossObject.MovedHitBox.Center.Y - 7)), enemyBulletSprite, 3);
+                EnemyBullet bullet = new EnemyBullet(new Vector2(bossObject.MovedHitBox.Center.X - 7, bossObject.MovedHitBox.Center.Y - 7), enemyBulletSprite, 3);
                 bullet.Invulnerable = true;
                 bullet.ApplySolidCollision = true;
                 if (GameManager.Instance.CurrentMapScreen.GetPlayer() != null)
@@ -337,7 +337,7 @@ namespace QuariNia.GameObjects.Bosses
                                 || posRect.X < GameManager.Instance.CurrentMapScreen.CurrentScreenArea.X)
                             {
                                 leftRight = false;
-                                bossObject.Position = new Vector2((float)(GameManager.Instance.CurrentMapScreen.GetPlayer().MovedHitBox.Right + 32), (float)posRect.Y);
+                                bossObject.Position = new Vector2(GameManager.Instance.CurrentMapScreen.GetPlayer().MovedHitBox.Right + 32, posRect.Y);
                                 bossObject.FlipMode = SpriteEffects.None;
                             }
                             else
@@ -345,7 +345,7 @@ namespace QuariNia.GameObjects.Bosses
                                 // The hit box offset is subtracted so that the hit box, not the
                                 // sprite origin, ends up at posRect.X. The other placements use
                                 // player.MovedHitBox.Right + 32 directly as the position.
-                                bossObject.Position = new Vector2((float)(posRect.X - bossObject.HitBox.X), (float)posRect.Y);
+                                bossObject.Position = new Vector2(posRect.X - bossObject.HitBox.X, posRect.Y);
                                 bossObject.FlipMode = SpriteEffects.FlipHorizontally;
                             }
                         }
@@ -357,12 +357,12 @@ namespace QuariNia.GameObjects.Bosses
                                 || posRect.Right > GameManager.Instance.CurrentMapScreen.CurrentScreenArea.Right)
                             {
                                 leftRight = true;
-                                bossObject.Position = new Vector2((float)(GameManager.Instance.CurrentMapScreen.GetPlayer().MovedHitBox.X - 32), (float)posRect.Y);
+                                bossObject.Position = new Vector2(GameManager.Instance.CurrentMapScreen.GetPlayer().MovedHitBox.X - 32, posRect.Y);
                                 bossObject.FlipMode = SpriteEffects.FlipHorizontally;
                             }
                             else
                             {
-                                bossObject.Position = new Vector2((float)(GameManager.Instance.CurrentMapScreen.GetPlayer().MovedHitBox.Right + 32), (float)posRect.Y);
+                                bossObject.Position = new Vector2(GameManager.Instance.CurrentMapScreen.GetPlayer().MovedHitBox.Right + 32, posRect.Y);
                                 bossObject.FlipMode = SpriteEffects.None;
                             }
                         }

@@ -602,7 +602,7 @@ namespace QuariNia.GameObjects.Bosses
                 {
                     // The delay before the pair raise is loaded here, but it only counts down in
                     // step 6, after the column has fully sunk. At 10 health it is 1 s.
-                    timeStep1 = (float)health / 10f;
+                    timeStep1 = health / 10f;
                     
                     sprJewelShoot.Reset();
                     jewelSprite = sprJewelShoot;
@@ -1041,7 +1041,7 @@ namespace QuariNia.GameObjects.Bosses
 
                 if (columns >= 2)
                 {
-                    timeStep1 = (float)health / 10f;
+                    timeStep1 = health / 10f;
                     subStateIndex = 0;
 
                     // Moves the face back to column 5 for LongRaiseRandomColumns, which keeps
@@ -1241,7 +1241,7 @@ namespace QuariNia.GameObjects.Bosses
 
                 if (columns >= 2)
                 {
-                    timeStep1 = (float)health / 10f;
+                    timeStep1 = health / 10f;
                     subStateIndex = 0;
 
                     // Picks the pair for RaiseTwoWithFace: 1 to 3 and 4 or 5, so the two columns
@@ -1332,7 +1332,7 @@ namespace QuariNia.GameObjects.Bosses
                         raiseColumnNr2 = 4 + RandomUtils.RNG.Next(2);
 
                         subStateIndex = 0;
-                        timeStep1 = (float)health / 10f;
+                        timeStep1 = health / 10f;
                         state = State.RaiseTwoNoFace;
                     }
                 }
@@ -1428,7 +1428,7 @@ namespace QuariNia.GameObjects.Bosses
             // null when the boss is deleted, this needs all five to exist.
             if (columns >= 5)
             {
-                timeStep1 = (float)health / 10f;
+                timeStep1 = health / 10f;
 
                 // Any of the five columns, from 1 to 5, can carry the face for the fast raise.
                 SetActiveColumn(RandomUtils.RNG.Next(5) + 1);

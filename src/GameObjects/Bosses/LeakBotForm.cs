@@ -326,7 +326,7 @@ namespace QuariNia.GameObjects.Bosses
                         this.dashBallStep = 0.0f;
                         this.dashBalls += 1;
                         // The ball is 16 px wide, so subtracting 8 centers it on the boss.
-                        LeakDashBall dashBall = new LeakDashBall(new Vector2((float)this.MovedHitBox.Center.X - 8.0f, Y + 26.0f));
+                        LeakDashBall dashBall = new LeakDashBall(new Vector2(this.MovedHitBox.Center.X - 8.0f, Y + 26.0f));
                         GameManager.Instance.CurrentMapScreen.GameObjectManager.AddGameObject(dashBall);
                     }
                 }
@@ -510,7 +510,7 @@ namespace QuariNia.GameObjects.Bosses
                     {
                         this.flyBallStep = 0.0f;
                         this.flyBalls += 1;
-                        LeakDashBall dashBall = new LeakDashBall(new Vector2((float)this.MovedHitBox.Center.X - 8.0f, Y + 22.0f));
+                        LeakDashBall dashBall = new LeakDashBall(new Vector2(this.MovedHitBox.Center.X - 8.0f, Y + 22.0f));
                         GameManager.Instance.CurrentMapScreen.GameObjectManager.AddGameObject(dashBall);
                     }
                 }

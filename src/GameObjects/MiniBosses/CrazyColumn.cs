@@ -110,7 +110,7 @@ namespace QuariNia.GameObjects.MiniBosses
             {
                 // The bubbles sit 16 px left of the column and 19 px into the face, which is where
                 // the suction pulls from.
-                this.sprSuctionBubbles.Draw(spriteBatch, new Vector2((float)((int)this.position.X - 16), (float)((int)(this.position.Y + this.faceOffset + 19f))), SpriteEffects.None);
+                this.sprSuctionBubbles.Draw(spriteBatch, new Vector2((int)this.position.X - 16, (int)(this.position.Y + this.faceOffset + 19f)), SpriteEffects.None);
             }
         }
 
@@ -282,11 +282,11 @@ namespace QuariNia.GameObjects.MiniBosses
             // blast sweeps down the column. The second uses a random row from 0 to 7.
             int row = this.shotsFired % 7;
             int randomRow = RandomUtils.RNG.Next(8);
-            EffectObject firstExplosion = new EffectObject(new Vector2(this.position.X - 4f + RandomUtils.GetFloat(32f), this.position.Y + (float)(row * 16 - 20)), sprite, false);
+            EffectObject firstExplosion = new EffectObject(new Vector2(this.position.X - 4f + RandomUtils.GetFloat(32f), this.position.Y + (row * 16 - 20)), sprite, false);
             GameManager.Instance.CurrentMapScreen.GameObjectManager.AddGameObject(firstExplosion);
             // This uses a copy so the two effects animate independently instead of sharing frame
             // state.
-            EffectObject secondExplosion = new EffectObject(new Vector2(this.position.X - 4f + RandomUtils.GetFloat(32f), this.position.Y + (float)(randomRow * 16 - 20)), sprite.Copy, false);
+            EffectObject secondExplosion = new EffectObject(new Vector2(this.position.X - 4f + RandomUtils.GetFloat(32f), this.position.Y + (randomRow * 16 - 20)), sprite.Copy, false);
             GameManager.Instance.CurrentMapScreen.GameObjectManager.AddGameObject(secondExplosion);
         }
 

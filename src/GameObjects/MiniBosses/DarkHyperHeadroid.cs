@@ -219,9 +219,9 @@ namespace QuariNia.GameObjects.MiniBosses
         {
             AudioPlayer.PlaySound("enemy_bullet");
             // The 7x7 bullet is centred on the hitbox and pushed 7 px toward the facing side.
-            EnemyBullet enemyBullet = new EnemyBullet(new Vector2((float)(this.MovedHitBox.Center.X - 3 + this.currentDirection * 7), (float)(this.MovedHitBox.Center.Y - 3)), this.sprBullet.Copy, 2);
+            EnemyBullet enemyBullet = new EnemyBullet(new Vector2(this.MovedHitBox.Center.X - 3 + this.currentDirection * 7, this.MovedHitBox.Center.Y - 3), this.sprBullet.Copy, 2);
             enemyBullet.Invulnerable = true;
-            enemyBullet.MovementX = (float)this.currentDirection * 200f;
+            enemyBullet.MovementX = this.currentDirection * 200f;
             enemyBullet.DeleteWhenOutsideView = true;
             GameManager.Instance.CurrentMapScreen.GameObjectManager.AddGameObject(enemyBullet);
         }
