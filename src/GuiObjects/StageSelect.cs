@@ -396,7 +396,7 @@ namespace QuariNia.GuiObjects
                         // The leading space belongs to the string and counts toward the width: 11
                         // glyphs give 96 - 44 = 52, the same X the constructor uses for the
                         // initial title.
-                        this.textPosition.X = 96 - (text.Length * 8) / 2;
+                        this.textPosition.X = GameManager.VIRTUAL_SCREEN_WIDTH / 2 - (text.Length * 8) / 2;
                         this.textColor = Color.SteelBlue;
                         state = State.HHBFlyAway;                        
                     }
@@ -815,7 +815,7 @@ namespace QuariNia.GuiObjects
 
             // Centres the label on x = 96 assuming 8 pixels per glyph. Integer division truncates,
             // so "DARK HEADROID" (13 glyphs) gives 96 - 52 = 44.
-            this.textPosition.X = 96 - (text.Length * 8) / 2;
+            this.textPosition.X = GameManager.VIRTUAL_SCREEN_WIDTH / 2 - (text.Length * 8) / 2;
         }
 
         /// <summary>

@@ -343,7 +343,7 @@ namespace QuariNia.Screens
 
             // Centres the text on x 96 assuming 8.5 px per character. For example, "ACID HEADROID"
             // (13 characters) starts at 96 - 55.25 = 40.75. The LEAK bosses get an empty name.
-            text = new TextSlide(new Vector2(96 - 8.5f * name.Length / 2, 123),
+            text = new TextSlide(new Vector2(GameManager.VIRTUAL_SCREEN_WIDTH / 2 - 8.5f * name.Length / 2, 123),
                 name,
                 4.2f,
                 Color.White,

@@ -765,7 +765,7 @@ namespace QuariNia.Screens
         // before the cast, so odd lengths round the left edge right: "GRAPHICS" has 8 characters,
         // so 96 - 32 = 64; "QA" has 2, so 96 - 8 = 88. Text longer than 24 characters gets a
         // negative X and is clipped on the left.
-        Text textObject = new Text( new Vector2( 96 - (text.Length * 8) / 2, y ), text, color );
+        Text textObject = new Text( new Vector2( GameManager.VIRTUAL_SCREEN_WIDTH / 2 - (text.Length * 8) / 2, y ), text, color );
         texts.Add( textObject );
       }
 
@@ -779,7 +779,7 @@ namespace QuariNia.Screens
       {
         // Same centring for sprites. Width/2 truncates if Width is an integer, so a 17-pixel
         // sprite lands at 96 - 8 = 88.
-        Grafix grafixObject = new Grafix( new Vector2( 96 - sprite.Width/2, y ), sprite );
+        Grafix grafixObject = new Grafix( new Vector2( GameManager.VIRTUAL_SCREEN_WIDTH / 2 - sprite.Width/2, y ), sprite );
         grafix.Add( grafixObject );
       }
 
@@ -829,7 +829,7 @@ namespace QuariNia.Screens
         // Culls text whose top lies outside the visible band. The lower limit of -24 keeps a line
         // drawn until it has fully left the top edge. The upper limit of 176 skips anything
         // starting below it.
-        if( position.Y + parentPosition.Y < 176 && ( position.Y + parentPosition.Y > -24 ) )
+        if( position.Y + parentPosition.Y < GameManager.VIRTUAL_SCREEN_HEIGHT && ( position.Y + parentPosition.Y > -24 ) )
         {
           spriteBatch.DrawString( GameManager.Instance.GameFont, text, position + parentPosition, color );
         }
@@ -858,7 +858,7 @@ namespace QuariNia.Screens
         {
           // Same culling as text, but the top margin is the sprite's own height, so a 48-pixel
           // sprite keeps drawing until its top is at -48.
-          if( position.Y + parentPosition.Y < 176 && ( position.Y + parentPosition.Y > -sprite.Height ) )
+          if( position.Y + parentPosition.Y < GameManager.VIRTUAL_SCREEN_HEIGHT && ( position.Y + parentPosition.Y > -sprite.Height ) )
           {
             sprite.Draw( spriteBatch, position + parentPosition, SpriteEffects.None );
           }

@@ -133,7 +133,7 @@ namespace QuariNia.Screens
                 // Once a cloud is fully above the top edge it wraps to just below the bottom edge
                 // at 176, making the drift loop endlessly.
                 if (Y < -16)
-                    Y = 176;
+                    Y = GameManager.VIRTUAL_SCREEN_HEIGHT;
             }
         }
 
@@ -225,7 +225,7 @@ namespace QuariNia.Screens
                 {
                     // Switches screens once the sprite centre passes 176, the bottom edge. Setting
                     // Done keeps FadeToScreen from being called again on later frames.
-                    if (Y > 176)
+                    if (Y > GameManager.VIRTUAL_SCREEN_HEIGHT)
                     {
                         GameManager.Instance.FadeToScreen(new EndingScreen2());
                         state = State.Done;
