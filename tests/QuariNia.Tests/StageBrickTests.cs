@@ -42,9 +42,10 @@ namespace QuariNia.Tests
             using var g = new GameDriver();
             g.StartStage(Stage);
             var start = g.Player.Position - new Vector2(0, 96);
+            var end = start + new Vector2(64, 0);
             var path = new Path(start) { Name = "TestPath" };
-            path.PathPoints.AddRange(new[] { start, start + new Vector2(64, 0) });
-            var once = new PathPlatform(start + new Vector2(64, 0), "TestPath", "Sprites\\elevator", new Rectangle(0, 0, 32, 16), 40, Vector2.Zero, PathPlatform.Mode.Once);
+            path.PathPoints.AddRange(new[] { start, end });
+            var once = new PathPlatform(end, "TestPath", "Sprites\\elevator", new Rectangle(0, 0, 32, 16), 40, Vector2.Zero, PathPlatform.Mode.Once);
             var fast = new PathPlatform(start, "TestPath", "Sprites\\elevator", new Rectangle(0, 0, 32, 16), 330, Vector2.Zero, PathPlatform.Mode.PingPong);
             foreach (var o in new GameObjectBase[] { path, once, fast })
                 g.Map.GameObjectManager.AddGameObject(o);
@@ -54,9 +55,9 @@ namespace QuariNia.Tests
             for (int frame = 0; frame < 240; frame++)
             {
                 g.Step();
-                Assert.InRange(fast.X, start.X, start.X + 64);
+                Assert.InRange(fast.X, start.X, end.X);
             }
-            Assert.Equal(start + new Vector2(64, 0), once.Position);
+            Assert.Equal(end, once.Position);
         }
     }
 }
