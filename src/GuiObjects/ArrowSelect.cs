@@ -46,7 +46,7 @@ namespace QuariNia.GuiObjects
         /// <summary>
         /// Constructor of an arrow select (for volume changes, framerate locks, etc)
         /// </summary>
-        public ArrowSelect(Vector2 position, string captionText, List<string> items, Action<int, string> actionSelect)
+        public ArrowSelect(Vector2 position, string captionText, List<string> items, float selectionLeft, float selectionWidth, Action<int, string> actionSelect)
             : base(position)
         {
             this.guiTexture = GameManager.Instance.GUITexture;
@@ -56,6 +56,9 @@ namespace QuariNia.GuiObjects
             this.items = items;
 
             this.actionSelect = actionSelect;
+
+            this.selectionLeft = selectionLeft;
+            this.selectionWidth = selectionWidth;
         }
 
         /// <summary>
